@@ -29,7 +29,7 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.IntValue(this.ToInt322());
+            return new ArithmeticEvaluator.IntValue(this.ToInt32());
         }
 
         public override sbyte ToSByte()
@@ -56,7 +56,7 @@ public partial class ArithmeticEvaluator
             return (ushort)this.ail;
         }
 
-        public override int ToInt322()
+        public override int ToInt32()
         {
             return (int)this.ail;
         }
@@ -97,7 +97,7 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.IntValue(this.ToInt323());
+            return new ArithmeticEvaluator.IntValue(this.ToInt32());
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ public partial class ArithmeticEvaluator
             return this.value;
         }
 
-        public override int ToInt323()
+        public override int ToInt32()
         {
             return (int)this.value;
         }
@@ -164,13 +164,13 @@ public partial class ArithmeticEvaluator
 
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.IntValue(this.ToInt324());
+            return new ArithmeticEvaluator.IntValue(this.ToInt32());
         }
 
         /// <summary>
         /// true maps to 1 and false to 0 in arithmetic.
         /// </summary>
-        public override int ToInt324()
+        public override int ToInt32()
         {
             if (!this.value)
             {
@@ -210,7 +210,7 @@ public partial class ArithmeticEvaluator
 
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.IntValue(this.ToInt325());
+            return new ArithmeticEvaluator.IntValue(this.ToInt32());
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ public partial class ArithmeticEvaluator
             return this.value;
         }
 
-        public override int ToInt325()
+        public override int ToInt32()
         {
             return (int)this.value;
         }
@@ -276,7 +276,7 @@ public partial class ArithmeticEvaluator
 
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.IntValue(this.ToInt326());
+            return new ArithmeticEvaluator.IntValue(this.ToInt32());
         }
 
         /// <summary>
@@ -302,7 +302,7 @@ public partial class ArithmeticEvaluator
             return (ushort)this.value;
         }
 
-        public override int ToInt326()
+        public override int ToInt32()
         {
             return (int)this.value;
         }
@@ -344,7 +344,7 @@ public partial class ArithmeticEvaluator
 
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.IntValue(this.ToInt327());
+            return new ArithmeticEvaluator.IntValue(this.ToInt32());
         }
 
         public override sbyte ToSByte()
@@ -371,7 +371,7 @@ public partial class ArithmeticEvaluator
             return (ushort)this.value;
         }
 
-        public override int ToInt327()
+        public override int ToInt32()
         {
             return (int)this.value;
         }
@@ -417,7 +417,7 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.IntValue(this.ToInt328());
+            return new ArithmeticEvaluator.IntValue(this.ToInt32());
         }
 
         public override sbyte ToSByte()
@@ -440,7 +440,7 @@ public partial class ArithmeticEvaluator
             return (ushort)this.value;
         }
 
-        public override int ToInt328()
+        public override int ToInt32()
         {
             return (int)this.value;
         }
@@ -486,7 +486,7 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override ArithmeticEvaluator.TypedValue ToTypedValue()
         {
-            return new ArithmeticEvaluator.LongValue(this.ToInt642());
+            return new ArithmeticEvaluator.LongValue(this.ToInt64());
         }
 
         public override sbyte ToSByte()
@@ -512,7 +512,7 @@ public partial class ArithmeticEvaluator
         /// <summary>
         /// Keeps only the low 32 bits. 4294967296 becomes 0.
         /// </summary>
-        public override int ToInt329()
+        public override int ToInt32()
         {
             return (int)this.value;
         }
@@ -522,7 +522,7 @@ public partial class ArithmeticEvaluator
             return (uint)this.value;
         }
 
-        public override long ToInt642()
+        public override long ToInt64()
         {
             return (long)this.value;
         }
@@ -635,12 +635,12 @@ public partial class ArithmeticEvaluator
             return this.inner.ToInt16();
         }
 
-        public override int ToInt3210()
+        public override int ToInt32()
         {
             return this.inner.ToInt32();
         }
 
-        public override long ToInt643()
+        public override long ToInt64()
         {
             return this.inner.ToInt64();
         }

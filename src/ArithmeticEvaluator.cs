@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using System.Reflection.Emit;
 
 public partial class ArithmeticEvaluator
 {
@@ -284,6 +285,485 @@ public partial class ArithmeticEvaluator
             // InvalidOperationException.
             default:
                 throw new InvalidOperationException();
+        }
+    }
+
+    /// <summary>
+    /// Wraps both values in the operand class for their type, runs the operation that the opcode
+    /// names and returns the result's value. Any other opcode throws InvalidOperationException.
+    /// </summary>
+    public object Evaluate(OpCode opCode, object left, object right)
+    {
+        Operand a = ArithmeticEvaluator.Wrap(left);
+        Operand b = ArithmeticEvaluator.Wrap(right);
+        Operand result;
+        if (opCode == OpCodes.Sub || opCode == OpCodes.Sub_Ovf || opCode == OpCodes.Sub_Ovf_Un)
+        {
+            result = this.Subtract(a, b, opCode != OpCodes.Sub, opCode == OpCodes.Sub_Ovf_Un);
+        }
+        else if (opCode == OpCodes.Mul || opCode == OpCodes.Mul_Ovf || opCode == OpCodes.Mul_Ovf_Un)
+        {
+            result = this.Multiply(a, b, opCode != OpCodes.Mul, opCode == OpCodes.Mul_Ovf_Un);
+        }
+        else if (opCode == OpCodes.Div || opCode == OpCodes.Div_Un)
+        {
+            result = this.Divide(a, b, opCode == OpCodes.Div_Un);
+        }
+        else if (opCode == OpCodes.Rem || opCode == OpCodes.Rem_Un)
+        {
+            result = this.Remainder(a, b, opCode == OpCodes.Rem_Un);
+        }
+        else
+        {
+            throw new InvalidOperationException();
+        }
+        return result.GetValue();
+    }
+
+    /// <summary>
+    /// A boxed pointer keeps no element type, so it is wrapped as void*.
+    /// </summary>
+    private static Operand Wrap(object value)
+    {
+        switch (value)
+        {
+            case bool v: return new BoolValue(v);
+            case char v: return new CharValue(v);
+            case sbyte v: return new SByteValue(v);
+            case byte v: return new ByteValue(v);
+            case short v: return new ShortValue(v);
+            case ushort v: return new UShortValue(v);
+            case int v: return new IntValue(v);
+            case uint v: return new UIntValue(v);
+            case long v: return new LongValue(v);
+            case ulong v: return new ULongValue(v);
+            case float v: return new FloatValue(v);
+            case double v: return new DoubleValue(v);
+            case IntPtr v: return new IntPtrValue(v);
+            case Pointer _: return new ObjectValue2(value, typeof(void*));
+            case Array v: return new ArrayValue(v);
+            case ValueType _: return new StructValue(value);
+            default: return new ObjectValue(value);
+        }
+    }
+
+    /// <summary>
+    /// Picks the type of a binary operation: of Int32, UInt32 or UInt64 (a pointer), Int64, Single
+    /// and Double the later code wins. Any other type gives Object, which every switch sends to
+    /// its InvalidOperationException.
+    /// </summary>
+    private TypeCode GetOperationType(Operand left, Operand right)
+    {
+        TypeCode a = left.GetTypeCode();
+        TypeCode b = right.GetTypeCode();
+        if (a < TypeCode.Int32 || a > TypeCode.Double || b < TypeCode.Int32 || b > TypeCode.Double)
+        {
+            return TypeCode.Object;
+        }
+        return a > b ? a : b;
+    }
+
+    /// <summary>
+    /// A value on the evaluation stack. A conversion that a subclass does not override comes from
+    /// the narrower one that it does: ToInt64 and ToUInt64 widen ToInt32 and ToUInt32, ToSingle
+    /// and ToDouble convert ToInt64. An operand with no number throws InvalidOperationException.
+    /// </summary>
+    private abstract class Operand
+    {
+        public abstract ArithmeticEvaluator.Operand Clone();
+
+        public abstract object GetValue();
+
+        public abstract void SetValue(object obj);
+
+        public abstract ArithmeticEvaluator.TypedValue ToTypedValue();
+
+        public virtual Type GetValueType()
+        {
+            object value = this.GetValue();
+            return value != null ? value.GetType() : typeof(object);
+        }
+
+        /// <summary>
+        /// The type that arithmetic sees: small integers count as Int32 through ToTypedValue.
+        /// </summary>
+        public virtual TypeCode GetTypeCode()
+        {
+            return this.ToTypedValue().GetTypeCode();
+        }
+
+        public virtual bool HasValue()
+        {
+            return this.GetValue() != null;
+        }
+
+        public virtual bool CanRead()
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Writes into the held object itself; a boxed struct is changed in its box.
+        /// </summary>
+        public virtual void SetField(FieldInfo fieldInfo, object obj)
+        {
+            fieldInfo.SetValue(this.GetValue(), obj);
+        }
+
+        public virtual int ToInt32()
+        {
+            throw new InvalidOperationException();
+        }
+
+        public virtual sbyte ToSByte()
+        {
+            return (sbyte)this.ToInt32();
+        }
+
+        public virtual byte ToByte()
+        {
+            return (byte)this.ToInt32();
+        }
+
+        public virtual short ToInt16()
+        {
+            return (short)this.ToInt32();
+        }
+
+        public virtual ushort ToUInt16()
+        {
+            return (ushort)this.ToInt32();
+        }
+
+        public virtual uint ToUInt32()
+        {
+            return (uint)this.ToInt32();
+        }
+
+        public virtual long ToInt64()
+        {
+            return this.ToInt32();
+        }
+
+        public virtual ulong ToUInt64()
+        {
+            return this.ToUInt32();
+        }
+
+        public virtual float ToSingle()
+        {
+            return this.ToInt64();
+        }
+
+        public virtual double ToDouble()
+        {
+            return this.ToInt64();
+        }
+
+        public virtual IntPtr ToIntPtr()
+        {
+            return new IntPtr(this.ToInt64());
+        }
+
+        public virtual UIntPtr ToUIntPtr()
+        {
+            return new UIntPtr(this.ToUInt64());
+        }
+
+        public unsafe virtual void* ToPointer2()
+        {
+            return this.ToIntPtr().ToPointer();
+        }
+
+        public virtual object ToType(Type targetType, bool flag)
+        {
+            return Convert.ChangeType(this.GetValue(), targetType);
+        }
+
+        /// <summary>
+        /// Reads the integer bits as unsigned, as a DoubleValue that floating-point arithmetic can
+        /// take; any other operand comes back as it is.
+        /// </summary>
+        public virtual ArithmeticEvaluator.Operand ToUnsigned()
+        {
+            switch (this.GetTypeCode())
+            {
+                case TypeCode.Int32:
+                    return new ArithmeticEvaluator.DoubleValue(this.ToUInt32());
+                case TypeCode.Int64:
+                    return new ArithmeticEvaluator.DoubleValue(this.ToUInt64());
+                default:
+                    return this;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Base of the values that arithmetic works on; the small integer operands turn into one
+    /// through ToTypedValue.
+    /// </summary>
+    private abstract class TypedValue : ArithmeticEvaluator.Operand
+    {
+        public override TypeCode GetTypeCode()
+        {
+            return Type.GetTypeCode(this.GetValueType());
+        }
+
+        public override ArithmeticEvaluator.TypedValue ToTypedValue()
+        {
+            return this;
+        }
+    }
+
+    private sealed class IntValue : ArithmeticEvaluator.TypedValue
+    {
+        private int value;
+
+        public IntValue(int value)
+        {
+            this.value = value;
+        }
+
+        public override ArithmeticEvaluator.Operand Clone()
+        {
+            return new ArithmeticEvaluator.IntValue(this.value);
+        }
+
+        public override object GetValue()
+        {
+            return this.value;
+        }
+
+        public override void SetValue(object obj)
+        {
+            this.value = Convert.ToInt32(obj);
+        }
+
+        public override int ToInt32()
+        {
+            return this.value;
+        }
+    }
+
+    private sealed class LongValue : ArithmeticEvaluator.TypedValue
+    {
+        private long value;
+
+        public LongValue(long value)
+        {
+            this.value = value;
+        }
+
+        public override ArithmeticEvaluator.Operand Clone()
+        {
+            return new ArithmeticEvaluator.LongValue(this.value);
+        }
+
+        public override object GetValue()
+        {
+            return this.value;
+        }
+
+        public override void SetValue(object obj)
+        {
+            this.value = Convert.ToInt64(obj);
+        }
+
+        public override int ToInt32()
+        {
+            return (int)this.value;
+        }
+
+        public override long ToInt64()
+        {
+            return this.value;
+        }
+
+        public override ulong ToUInt64()
+        {
+            return (ulong)this.value;
+        }
+    }
+
+    /// <summary>
+    /// Floating-point values give no integer conversion, so an integer operation that reaches one
+    /// throws InvalidOperationException.
+    /// </summary>
+    private sealed class FloatValue : ArithmeticEvaluator.TypedValue
+    {
+        private float value;
+
+        public FloatValue(float value)
+        {
+            this.value = value;
+        }
+
+        public override ArithmeticEvaluator.Operand Clone()
+        {
+            return new ArithmeticEvaluator.FloatValue(this.value);
+        }
+
+        public override object GetValue()
+        {
+            return this.value;
+        }
+
+        public override void SetValue(object obj)
+        {
+            this.value = Convert.ToSingle(obj);
+        }
+
+        public override float ToSingle()
+        {
+            return this.value;
+        }
+
+        public override double ToDouble()
+        {
+            return this.value;
+        }
+    }
+
+    private sealed class DoubleValue : ArithmeticEvaluator.TypedValue
+    {
+        private double value;
+
+        public DoubleValue(double value)
+        {
+            this.value = value;
+        }
+
+        public override ArithmeticEvaluator.Operand Clone()
+        {
+            return new ArithmeticEvaluator.DoubleValue(this.value);
+        }
+
+        public override object GetValue()
+        {
+            return this.value;
+        }
+
+        public override void SetValue(object obj)
+        {
+            this.value = Convert.ToDouble(obj);
+        }
+
+        public override float ToSingle()
+        {
+            return (float)this.value;
+        }
+
+        public override double ToDouble()
+        {
+            return this.value;
+        }
+    }
+
+    private sealed partial class ShortValue
+    {
+        private short ail;
+
+        public ShortValue(short value)
+        {
+            this.ail = value;
+        }
+    }
+
+    private sealed partial class UShortValue
+    {
+        public UShortValue(ushort value)
+        {
+            this.value = value;
+        }
+    }
+
+    private sealed partial class ByteValue
+    {
+        public ByteValue(byte value)
+        {
+            this.value = value;
+        }
+    }
+
+    private sealed partial class ObjectValue
+    {
+        public ObjectValue(object value)
+        {
+            this.value = value;
+        }
+    }
+
+    private sealed partial class ObjectValue2
+    {
+        public ObjectValue2(object value, Type type)
+        {
+            this.type = type;
+            this.SetValue(value);
+        }
+    }
+
+    private sealed partial class StructValue
+    {
+        public StructValue(object value)
+        {
+            this.value = value;
+        }
+    }
+
+    private sealed partial class ArrayValue
+    {
+        public ArrayValue(Array array)
+        {
+            this.array = array;
+        }
+    }
+
+    private sealed partial class PairValue
+    {
+        public PairValue(ArithmeticEvaluator.Operand first, ArithmeticEvaluator.Operand second)
+        {
+            this.first = first;
+            this.second = second;
+        }
+    }
+
+    private sealed partial class ArrayElementValue
+    {
+        public ArrayElementValue(Array array, int index)
+        {
+            this.array = array;
+            this.index = index;
+        }
+    }
+
+    private sealed partial class MethodValue
+    {
+        public MethodValue(MethodBase method)
+        {
+            this.method = method;
+        }
+    }
+
+    private sealed partial class IntPtrValue
+    {
+        public IntPtrValue(IntPtr pointer)
+        {
+            this.SetValue(pointer);
+        }
+
+        public override int ToInt32()
+        {
+            return this.inner.ToInt32();
+        }
+
+        public override long ToInt64()
+        {
+            return this.inner.ToInt64();
+        }
+
+        public override ulong ToUInt64()
+        {
+            return this.inner.ToUInt64();
         }
     }
 }

@@ -24,4 +24,22 @@ internal partial struct BitSet
 	private static readonly BitSet One = new BitSet(1);
 
 	private static readonly BitSet Zero = new BitSet(0);
+
+	/// <summary>
+	/// One word whose 32 bits are all set or all clear.
+	/// </summary>
+	private BitSet(bool value)
+	{
+		this.length = WordBits;
+		this.words = new uint[] { value ? uint.MaxValue : 0u };
+	}
+
+	/// <summary>
+	/// One word holding the bits of value.
+	/// </summary>
+	private BitSet(int value)
+	{
+		this.length = WordBits;
+		this.words = new uint[] { (uint)value };
+	}
 }
