@@ -686,11 +686,12 @@ public partial class ArithmeticEvaluator
         }
 
         /// <summary>
-        /// Unboxes the stored pointer directly instead of going through the integer wrapper.
+        /// Unboxes the stored pointer directly instead of going through the integer wrapper; null
+        /// gives a null pointer, as the wrapper gives zero.
         /// </summary>
         public unsafe override void* ToPointer2()
         {
-            return Pointer.Unbox(this.value);
+            return this.value != null ? Pointer.Unbox(this.value) : null;
         }
 
         public override object ToType(Type targetType, bool flag)

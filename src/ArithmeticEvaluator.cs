@@ -166,9 +166,7 @@ public partial class ArithmeticEvaluator
             {
                 float a = (unsigned ? left.ToUnsigned() : left).ToSingle();
                 float b = (unsigned ? right.ToUnsigned() : right).ToSingle();
-                // A Single product is returned as a DoubleValue, unlike Subtract and Divide, which
-                // keep FloatValue.
-                return new DoubleValue(a * b);
+                return new FloatValue(a * b);
             }
             case TypeCode.Double:
             {

@@ -30,7 +30,7 @@ public class ArithmeticEvaluatorTests
     {
         Assert.Equal(-2, this.Run(OpCodes.Mul, int.MaxValue, 2));
         Assert.Equal(6000000000L, this.Run(OpCodes.Mul, 3000000000L, 2L));
-        Assert.Equal(3.0, this.Run(OpCodes.Mul, 1.5f, 2f));
+        Assert.Equal(3f, this.Run(OpCodes.Mul, 1.5f, 2f));
         Assert.Throws<OverflowException>(() => this.Run(OpCodes.Mul_Ovf, int.MaxValue, 2));
         Assert.Throws<OverflowException>(() => this.Run(OpCodes.Mul_Ovf, long.MaxValue, 2L));
         Assert.Throws<OverflowException>(() => this.Run(OpCodes.Mul_Ovf_Un, 65536u, 65536u));
