@@ -7,12 +7,12 @@ public partial class ArithmeticEvaluator
     {
         public override ArithmeticEvaluator.Operand Clone()
         {
-            return new ArithmeticEvaluator.ShortValue(this.ail);
+            return new ArithmeticEvaluator.ShortValue(this.value);
         }
 
         public override object GetValue()
         {
-            return this.ail;
+            return this.value;
         }
 
         /// <summary>
@@ -21,7 +21,7 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override void SetValue(object obj)
         {
-            this.ail = Convert.ToInt16(obj);
+            this.value = Convert.ToInt16(obj);
         }
 
         /// <summary>
@@ -34,17 +34,17 @@ public partial class ArithmeticEvaluator
 
         public override sbyte ToSByte()
         {
-            return (sbyte)this.ail;
+            return (sbyte)this.value;
         }
 
         public override byte ToByte()
         {
-            return (byte)this.ail;
+            return (byte)this.value;
         }
 
         public override short ToInt16()
         {
-            return this.ail;
+            return this.value;
         }
 
         /// <summary>
@@ -53,17 +53,17 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override ushort ToUInt16()
         {
-            return (ushort)this.ail;
+            return (ushort)this.value;
         }
 
         public override int ToInt32()
         {
-            return (int)this.ail;
+            return (int)this.value;
         }
 
         public override uint ToUInt32()
         {
-            return (uint)this.ail;
+            return (uint)this.value;
         }
     }
 

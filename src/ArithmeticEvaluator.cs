@@ -659,11 +659,11 @@ public partial class ArithmeticEvaluator
 
     private sealed partial class ShortValue
     {
-        private short ail;
+        private short value;
 
         public ShortValue(short value)
         {
-            this.ail = value;
+            this.value = value;
         }
     }
 
