@@ -574,7 +574,7 @@ public partial class ArithmeticEvaluator
         }
     }
 
-    private sealed partial class ObjectValue2 : ArithmeticEvaluator.TypedValue
+    private sealed partial class PointerValue : ArithmeticEvaluator.TypedValue
     {
         private object value;
 
@@ -602,7 +602,7 @@ public partial class ArithmeticEvaluator
 
         public override ArithmeticEvaluator.Operand Clone()
         {
-            return new ArithmeticEvaluator.ObjectValue2(this.value, this.type);
+            return new ArithmeticEvaluator.PointerValue(this.value, this.type);
         }
 
         public override object GetValue()
@@ -611,13 +611,13 @@ public partial class ArithmeticEvaluator
         }
 
         /// <summary>
-        /// The raw boxed pointer is kept for GetValue and ToPointer2. All numeric conversions go
+        /// The raw boxed pointer is kept for GetValue and ToPointer. All numeric conversions go
         /// through the integer wrapper built from it here, so the two must be set together.
         /// </summary>
         public override void SetValue(object obj)
         {
             this.value = obj;
-            this.inner = ArithmeticEvaluator.ObjectValue2.WrapPointer(obj);
+            this.inner = ArithmeticEvaluator.PointerValue.WrapPointer(obj);
         }
 
         public override bool HasValue()
@@ -689,7 +689,7 @@ public partial class ArithmeticEvaluator
         /// Unboxes the stored pointer directly instead of going through the integer wrapper; null
         /// gives a null pointer, as the wrapper gives zero.
         /// </summary>
-        public unsafe override void* ToPointer2()
+        public unsafe override void* ToPointer()
         {
             return this.value != null ? Pointer.Unbox(this.value) : null;
         }
@@ -1081,7 +1081,7 @@ public partial class ArithmeticEvaluator
 
         /// <summary>
         /// Chooses the 32- or 64-bit integer wrapper to match the process pointer width, as
-        /// ObjectValue2 does.
+        /// PointerValue does.
         /// </summary>
         private static ArithmeticEvaluator.Operand WrapIntPtr(IntPtr intPtr)
         {

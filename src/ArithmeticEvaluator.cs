@@ -52,12 +52,12 @@ public partial class ArithmeticEvaluator
                 }
                 // Whichever operand already carries the result type is taken as the pointer, so
                 // its element type is kept on the result; the other operand must also be an
-                // ObjectValue2 or the cast throws.
-                ObjectValue2 pointer = left.GetTypeCode() != type ? (ObjectValue2)right : (ObjectValue2)left;
+                // PointerValue or the cast throws.
+                PointerValue pointer = left.GetTypeCode() != type ? (PointerValue)right : (PointerValue)left;
                 // The difference becomes the raw address itself, not the pointer's base plus an
                 // offset, so 0x1000 minus 0x10 boxes address 0xFF0.
                 IntPtr address = new IntPtr(offset);
-                return new ObjectValue2(Pointer.Box(address.ToPointer(), pointer.GetValueType()), pointer.GetValueType());
+                return new PointerValue(Pointer.Box(address.ToPointer(), pointer.GetValueType()), pointer.GetValueType());
             }
             case TypeCode.Int64:
             {
@@ -93,9 +93,9 @@ public partial class ArithmeticEvaluator
                     long b = right.ToInt64();
                     offset = checkOverflow ? checked(a - b) : unchecked(a - b);
                 }
-                ObjectValue2 pointer = left.GetTypeCode() != type ? (ObjectValue2)right : (ObjectValue2)left;
+                PointerValue pointer = left.GetTypeCode() != type ? (PointerValue)right : (PointerValue)left;
                 IntPtr address = new IntPtr(offset);
-                return new ObjectValue2(Pointer.Box(address.ToPointer(), pointer.GetValueType()), pointer.GetValueType());
+                return new PointerValue(Pointer.Box(address.ToPointer(), pointer.GetValueType()), pointer.GetValueType());
             }
             case TypeCode.Single:
             {
@@ -338,7 +338,7 @@ public partial class ArithmeticEvaluator
             case float v: return new FloatValue(v);
             case double v: return new DoubleValue(v);
             case IntPtr v: return new IntPtrValue(v);
-            case Pointer _: return new ObjectValue2(value, typeof(void*));
+            case Pointer _: return new PointerValue(value, typeof(void*));
             case Array v: return new ArrayValue(v);
             case ValueType _: return new StructValue(value);
             default: return new ObjectValue(value);
@@ -468,7 +468,7 @@ public partial class ArithmeticEvaluator
             return new UIntPtr(this.ToUInt64());
         }
 
-        public unsafe virtual void* ToPointer2()
+        public unsafe virtual void* ToPointer()
         {
             return this.ToIntPtr().ToPointer();
         }
@@ -691,9 +691,9 @@ public partial class ArithmeticEvaluator
         }
     }
 
-    private sealed partial class ObjectValue2
+    private sealed partial class PointerValue
     {
-        public ObjectValue2(object value, Type type)
+        public PointerValue(object value, Type type)
         {
             this.type = type;
             this.SetValue(value);
