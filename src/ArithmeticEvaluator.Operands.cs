@@ -58,7 +58,7 @@ public partial class ArithmeticEvaluator
 
         public override int ToInt32()
         {
-            return (int)this.value;
+            return this.value;
         }
 
         public override uint ToUInt32()
@@ -125,12 +125,12 @@ public partial class ArithmeticEvaluator
 
         public override int ToInt32()
         {
-            return (int)this.value;
+            return this.value;
         }
 
         public override uint ToUInt32()
         {
-            return (uint)this.value;
+            return this.value;
         }
     }
 
@@ -238,12 +238,12 @@ public partial class ArithmeticEvaluator
 
         public override int ToInt32()
         {
-            return (int)this.value;
+            return this.value;
         }
 
         public override uint ToUInt32()
         {
-            return (uint)this.value;
+            return this.value;
         }
     }
 
@@ -294,22 +294,22 @@ public partial class ArithmeticEvaluator
 
         public override short ToInt16()
         {
-            return (short)this.value;
+            return this.value;
         }
 
         public override ushort ToUInt16()
         {
-            return (ushort)this.value;
+            return this.value;
         }
 
         public override int ToInt32()
         {
-            return (int)this.value;
+            return this.value;
         }
 
         public override uint ToUInt32()
         {
-            return (uint)this.value;
+            return this.value;
         }
     }
 
@@ -363,7 +363,7 @@ public partial class ArithmeticEvaluator
 
         public override short ToInt16()
         {
-            return (short)this.value;
+            return this.value;
         }
 
         public override ushort ToUInt16()
@@ -373,7 +373,7 @@ public partial class ArithmeticEvaluator
 
         public override int ToInt32()
         {
-            return (int)this.value;
+            return this.value;
         }
 
         public override uint ToUInt32()
