@@ -764,13 +764,9 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override void SetValue(object obj)
         {
-            if (obj != null)
+            if (obj != null && !(obj is ValueType))
             {
-                ValueType valueType = obj as ValueType;
-                if (valueType == null)
-                {
-                    throw new ArgumentException();
-                }
+                throw new ArgumentException();
             }
             this.value = obj;
         }
@@ -1025,8 +1021,7 @@ public partial class ArithmeticEvaluator
             fieldInfo.SetValue(element, obj);
             // Only value types are stored back. For reference elements the array already holds the
             // same object.
-            ValueType valueType = element as ValueType;
-            if (valueType != null)
+            if (element is ValueType)
             {
                 this.SetValue(element);
             }
@@ -1068,8 +1063,7 @@ public partial class ArithmeticEvaluator
         /// </summary>
         public override IntPtr ToIntPtr()
         {
-            RuntimeMethodHandle runtimeMethodHandle = this.method.MethodHandle;
-            return runtimeMethodHandle.GetFunctionPointer();
+            return this.method.MethodHandle.GetFunctionPointer();
         }
     }
 

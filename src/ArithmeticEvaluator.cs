@@ -56,8 +56,7 @@ public partial class ArithmeticEvaluator
                 PointerValue pointer = left.GetTypeCode() != type ? (PointerValue)right : (PointerValue)left;
                 // The difference becomes the raw address itself, not the pointer's base plus an
                 // offset, so 0x1000 minus 0x10 boxes address 0xFF0.
-                IntPtr address = new IntPtr(offset);
-                return new PointerValue(Pointer.Box(address.ToPointer(), pointer.GetValueType()), pointer.GetValueType());
+                return new PointerValue(Pointer.Box(new IntPtr(offset).ToPointer(), pointer.GetValueType()), pointer.GetValueType());
             }
             case TypeCode.Int64:
             {
@@ -94,8 +93,7 @@ public partial class ArithmeticEvaluator
                     offset = checkOverflow ? checked(a - b) : unchecked(a - b);
                 }
                 PointerValue pointer = left.GetTypeCode() != type ? (PointerValue)right : (PointerValue)left;
-                IntPtr address = new IntPtr(offset);
-                return new PointerValue(Pointer.Box(address.ToPointer(), pointer.GetValueType()), pointer.GetValueType());
+                return new PointerValue(Pointer.Box(new IntPtr(offset).ToPointer(), pointer.GetValueType()), pointer.GetValueType());
             }
             case TypeCode.Single:
             {
