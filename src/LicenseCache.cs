@@ -1,10 +1,4 @@
 using System.Collections.Generic;
-using System.Net.NetworkInformation;
-using System.Net.Security;
-using System.Runtime.CompilerServices;
-using System.Security.Cryptography;
-using System.Security.Cryptography.X509Certificates;
-using System.Windows;
 
 /// <summary>
 /// Starts empty: stamp zero, no cipher and no entries until other code fills them.
